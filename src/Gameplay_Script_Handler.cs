@@ -140,9 +140,9 @@ public class Gameplay_Script_Handler : MonoBehaviour
             Time.timeScale = 0.00001f;
             StartCoroutine(loadScreenDisplay());
         }
-        // Level index 9 starts the missile cooldown ticker, while the four-shot cap lives in
-        // fireFlakGun under index 7, so the two checks read the same counter for different levels.
-        if (selectedLevel_Prefs == 9)
+        // Level index 7 starts the ticker that gives back the flak shots that fireFlakGun counts
+        // against its four-shot cap on the same level.
+        if (selectedLevel_Prefs == 7)
             StartCoroutine(LimitMissile());
 
     }
@@ -782,9 +782,9 @@ public class Gameplay_Script_Handler : MonoBehaviour
         level_complete_or_fail_event = true;
         Time.timeScale = 1f;
 
-        // Unlocks only when the cleared level is the newest unlocked one; replaying an earlier
-        // level leaves progress unchanged.
-        if (selectedLevel_Prefs + 1 == (PlayerPrefs.GetInt("unlockLevel", 1)))
+        // Unlocks only when the cleared level is the newest unlocked one and not the last, so the
+        // value stays within the level count; replaying an earlier level leaves progress unchanged.
+        if (selectedLevel_Prefs + 1 == (PlayerPrefs.GetInt("unlockLevel", 1)) && selectedLevel_Prefs + 1 < levels.Length)
         {
             PlayerPrefs.SetInt("unlockLevel", PlayerPrefs.GetInt("unlockLevel", 1) + 1);
         }

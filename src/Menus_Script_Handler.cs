@@ -150,6 +150,7 @@ public class Menus_Script_Handler : MonoBehaviour
             SoundManager_Script._instance.buttonClickSound();
         }
         isCoins = false;
+        CaldalinSDK.Instance.ShowRewardedAd(rewardedAdCompleted);
     }
     void rewardedAdCompleted()
     {
@@ -262,7 +263,7 @@ public class Menus_Script_Handler : MonoBehaviour
 
     public void handlerIAPItem(string id)
     {
-
+        MyStoreHandler.myStoreInstance.handlerIAPItem(int.Parse(id));
     }
 
 
@@ -299,7 +300,8 @@ public class Menus_Script_Handler : MonoBehaviour
     public void levelCheck()
     {
         // A missing key reads as 1, so the first level button is always enabled; the value must
-        // not exceed level.Length or the loop runs past the array.
+        // not exceed level.Length or the loop runs past the array, so completing the last level
+        // leaves it there.
         playerPrefUnlockValue = PlayerPrefs.GetInt("unlockLevel", 1);
         for (int i = 0; i < playerPrefUnlockValue; i++)
         {

@@ -107,6 +107,7 @@ public class MyStoreHandler : MonoBehaviour {
 			SoundManager_Script._instance.buttonClickSound ();
 		}
         Menus_Script_Handler.msh.isCoins = true;
+        CaldalinSDK.Instance.ShowRewardedAd(rewardedAdCompleted2);
     }
 
     private void rewardedAdCompleted2()
@@ -121,10 +122,33 @@ public class MyStoreHandler : MonoBehaviour {
 
     public void handlerIAPItem(int id)
     {
+        CaldalinSDK.Instance.BuyProduct(id.ToString(), PurchaseSuccessful, PurchaseFailed);
     }
 
+    /// <summary>
+    /// Grants what the store's three buttons sell, in their order: "0" removes ads, "1" opens every
+    /// level, "2" unlocks every plane.
+    /// </summary>
     public void PurchaseSuccessful(string Id)
     {
+        if (Id.Equals("0"))
+        {
+            PlayerPrefs.SetInt("RemoveAds", 1);
+            RemoveAdsButton.SetActive(false);
+        }
+        else if (Id.Equals("1"))
+        {
+            PlayerPrefs.SetInt("unlockLevel", 10);
+            unlockAllButton.SetActive(false);
+            Menus_Script_Handler.msh.levelCheck();
+        }
+        else if (Id.Equals("2"))
+        {
+            for (int i = 1; i < 5; i++)
+                buyTheProduct(i);
+            PlayerPrefs.SetInt("AllPlanesUnlocked", 1);
+            unlockAllPlanesButton.SetActive(false);
+        }
     }
 
     void buyTheProduct(int temp)
