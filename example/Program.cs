@@ -40,7 +40,8 @@ static void Run(string[] w)
     else if (w[0] == "send")
     {
         // An argument that names an object with a collider is a contact with it.
-        Collider contact = w.Length > 3 && Engine.Find(w[3]) != null ? Engine.Find(w[3]).GetComponent<Collider>() : null;
+        GameObject other = w.Length > 3 ? Engine.Find(w[3]) : null;
+        Collider contact = other != null ? other.GetComponent<Collider>() : null;
         target.SendMessage(w[2], w.Length < 4 ? null : contact != null ? contact : (object)w[3]);
     }
     else if (w[0] == "slide")
