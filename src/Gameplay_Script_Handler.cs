@@ -290,11 +290,11 @@ public class Gameplay_Script_Handler : MonoBehaviour
     IEnumerator FuelManager()
     {
         FlightSystem flightSystem = player.GetComponent<FlightSystem>();
-        // Fuel drains one unit per real second regardless of timeScale, so it still burns while
-        // the game is slowed; running dry triggers the fail dialog.
+        // Fuel drains one unit per second of game time, so it stops while the game is frozen on
+        // the pause or objective screen; running dry triggers the fail dialog.
         while (flightSystem.Fuel > 0)
         {
-            yield return new WaitForSecondsRealtime(1f);
+            yield return new WaitForSeconds(1f);
             flightSystem.Fuel--;
             gameUI.fuelBar.fillAmount = flightSystem.Fuel / flightSystem.MaxFuel;
         }
@@ -304,7 +304,7 @@ public class Gameplay_Script_Handler : MonoBehaviour
     IEnumerator loadScreenDisplay()
     {
         // Time is restored for the 3 s loading screen, then nearly frozen again 1.15 s after the
-        // objective appears, until Ok_dailoug_pressed sets it back to 1.
+        // objective appears if it is still shown, until Ok_dailoug_pressed sets it back to 1.
         Time.timeScale = 1f;
         gameUI.screens.loadingScreen.SetActive(true);
         yield return new WaitForSecondsRealtime(3f);
@@ -313,7 +313,8 @@ public class Gameplay_Script_Handler : MonoBehaviour
         {
             initializeObjective_Text();
             yield return new WaitForSecondsRealtime(1.15f);
-            Time.timeScale = 0.0001f;
+            if (gameUI.screens.objectiveScreen.activeSelf)
+                Time.timeScale = 0.0001f;
         }
     }
 
@@ -602,8 +603,8 @@ public class Gameplay_Script_Handler : MonoBehaviour
 
     /// <summary>
     /// The pause dialog shows at once but time is only frozen after 1.25 s real time, so UI
-    /// transitions can play. The Rigidbody is made kinematic so physics does not move the plane
-    /// while paused.
+    /// transitions can play, and only if the dialog is still open then. The Rigidbody is made
+    /// kinematic so physics does not move the plane while paused.
     /// </summary>
     IEnumerator PauseGameplayAfterDelay()
     {
@@ -634,7 +635,8 @@ public class Gameplay_Script_Handler : MonoBehaviour
 
         gameUI.screens.pauseDialog.SetActive(true);
         yield return new WaitForSecondsRealtime(1.25f);
-        Time.timeScale = 0.0001f;
+        if (gameUI.screens.pauseDialog.activeSelf)
+            Time.timeScale = 0.0001f;
         Debug.Log("Interstitial Call Sent Now Show Ad = Pause Interstitial");
         CaldalinSDK.Instance.UnityAd("112");
     }

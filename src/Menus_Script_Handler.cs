@@ -199,7 +199,8 @@ public class Menus_Script_Handler : MonoBehaviour
         loadingScreenObject.SetActive(true);
         yield return new WaitForSeconds(1.5f);
         loadingScreenObject.SetActive(false);
-        // The main menu is shown only after the first loading pass.
+        // The main menu is shown only after the first loading pass, unless level selection was
+        // opened during it.
         if (isMainMenu)
         {
             main_menu_screen.SetActive(true);
@@ -274,6 +275,7 @@ public class Menus_Script_Handler : MonoBehaviour
             SoundManager_Script._instance.buttonClickSound();
         }
         main_menu_screen.SetActive(false);
+        isMainMenu = false;
         level_selection.SetActive(true);
         inLevelSelection = true;
         level_selection_initaliztion();
@@ -391,8 +393,13 @@ public class Menus_Script_Handler : MonoBehaviour
         UpdateStatistics();
     }
 
+    int statisticsUpdate;
+
     void UpdateStatistics()
     {
+        // A newer update ends the bar animations of the one before, so they never pull a bar
+        // two ways.
+        statisticsUpdate++;
         // Each divisor scales a stat into the 0..1 fill range of the bar, e.g. fuel 125 / 250
         // gives a half-filled bar and fireRate 1 / 2 the same.
         StartCoroutine(FeatureAnimationManager(speedFeature, allPlaneFeatures[currentSelectedPlane].speed / 100));
@@ -403,6 +410,7 @@ public class Menus_Script_Handler : MonoBehaviour
 
     IEnumerator FeatureAnimationManager(Image image, float targetFillAmount)
     {
+        int update = statisticsUpdate;
         if (image.fillAmount < targetFillAmount)
         {
             // Steps 0.01 per frame, so a full empty-to-full sweep takes about 100 frames.
@@ -412,6 +420,8 @@ public class Menus_Script_Handler : MonoBehaviour
 
 
                 yield return null;
+                if (update != statisticsUpdate)
+                    yield break;
 
             }
         }
@@ -423,6 +433,8 @@ public class Menus_Script_Handler : MonoBehaviour
 
 
                 yield return null;
+                if (update != statisticsUpdate)
+                    yield break;
 
             }
         }

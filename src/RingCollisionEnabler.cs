@@ -118,6 +118,7 @@ public class RingCollisionEnabler : MonoBehaviour {
 
         else
         {
+            Time.timeScale = 1;
             gameObject.SetActive(false);
         }
         Gameplay_Script_Handler.gsh.show_all_game_play_buttons();

@@ -3,11 +3,14 @@ using System.Collections;
 
 public class WaterCollider_Handler : MonoBehaviour {
 	public GameObject WaterSplash;
+	// Set when the plane sinks, so its other colliders touching the water do nothing.
+	bool sank;
 	private void OnTriggerEnter(Collider col)
 	{
 		
-		if (col.transform.CompareTag ("Body") || col.transform.CompareTag("Player"))
+		if ((col.transform.CompareTag ("Body") || col.transform.CompareTag("Player")) && !sank)
 		{
+			sank = true;
 			planeSank ();
 			// The splash spawns at the player's position, not the touching collider's.
 			Instantiate(WaterSplash, Gameplay_Script_Handler.gsh.player.transform.position, Gameplay_Script_Handler.gsh.player.transform.rotation);

@@ -66,6 +66,13 @@ public class GameplayTests : Session
         Assert.Same(Game.player, Find("MiniMapCamera").GetComponent<bl_MiniMap>().m_Target);
         Wait(0.6f);
         Assert.Equal(1, Time.timeScale);
+        // OK pressed as soon as the objective shows.
+        PlayerPrefs.SetInt("Selected_level", 1);
+        UnityEngine.SceneManagement.SceneManager.LoadScene(2);
+        Wait(3.2f);
+        Game.Ok_dailoug_pressed();
+        Wait(2);
+        Assert.Equal(1, Time.timeScale);
     }
 
     [Fact]
@@ -234,10 +241,19 @@ public class GameplayTests : Session
         Assert.False(player.GetComponent<AudioSource>().enabled);
         Wait(1.3f);
         Assert.Equal(0.0001f, Time.timeScale);
+        float fuel = player.GetComponent<FlightSystem>().Fuel;
+        Wait(2);
+        Assert.Equal(fuel, player.GetComponent<FlightSystem>().Fuel);
         Game.resume_game_play();
         Assert.False(On("Pause"));
         Assert.False(player.GetComponent<Rigidbody>().isKinematic);
         Wait(0.6f);
+        Assert.Equal(1, Time.timeScale);
+        // Resumed before the pause's freeze lands.
+        Game.pause_game_play();
+        Wait(0.5f);
+        Game.resume_game_play();
+        Wait(1);
         Assert.Equal(1, Time.timeScale);
         Gameplay_Script_Handler before = Game;
         Game.restart_game_play();
@@ -346,5 +362,9 @@ public class GameplayTests : Session
         Assert.Equal(1, Time.timeScale);
         Touch("Ring2", player);
         Assert.Null(Find("Ring2"));
+        RingCollisionEnabler hint = Find("Hint").GetComponent<RingCollisionEnabler>();
+        hint.UIComponent = null;
+        hint.TutorialManager();
+        Assert.Equal(1, Time.timeScale);
     }
 }

@@ -41,6 +41,9 @@ public class MenuTests : Session
         Wait(0.1f);
         Assert.True(On("LevelSelection"));
         Assert.Equal("", PlayerPrefs.GetString("Coming_From_GP"));
+        Wait(2);
+        Assert.False(On("MainMenu"));
+        Assert.True(On("LevelSelection"));
     }
 
     [Fact]
@@ -109,6 +112,12 @@ public class MenuTests : Session
         Assert.Equal(0.4f, Fill("Fuel"));
         Assert.Equal(0.5f, Fill("FireRate"));
         Assert.Equal(100 / 150f, Fill("Health"));
+        // A plane chosen while the bars still move toward another.
+        Menu.planeSelectedStartPlaying(4);
+        Wait(0.1f);
+        Menu.planeSelectedStartPlaying(0);
+        Wait(2);
+        Assert.Equal(0.5f, Fill("Speed"));
         Menu.planeSelectedStartPlaying(4);
         Wait(2);
         Assert.Equal(0.95f, Fill("Speed"));
