@@ -62,7 +62,7 @@ public class Gameplay_Script_Handler : MonoBehaviour
     [HideInInspector]
     public bool displayAdsOnce;
     [HideInInspector]
-    public bool should;
+    public bool outcomeStarted;
     [HideInInspector]
     public GameObject player;
     [HideInInspector]
@@ -182,14 +182,14 @@ public class Gameplay_Script_Handler : MonoBehaviour
 
         if (levels[selectedLevel_Prefs].isEnemyHealth)
         {
-            for (int targetCounters = 0; targetCounters < gameUI.targetCounters.Length; targetCounters++)
-                gameUI.targetCounters[targetCounters].SetActive(false);
+            for (int i = 0; i < gameUI.targetCounters.Length; i++)
+                gameUI.targetCounters[i].SetActive(false);
             gameUI.EnemyHealthBar.SetActive(true);
         }
         else
         {
-            for (int targetCounters = 0; targetCounters < gameUI.targetCounters.Length; targetCounters++)
-                gameUI.targetCounters[targetCounters].SetActive(true);
+            for (int i = 0; i < gameUI.targetCounters.Length; i++)
+                gameUI.targetCounters[i].SetActive(true);
 
             gameUI.EnemyHealthBar.SetActive(false);
         }
@@ -206,8 +206,8 @@ public class Gameplay_Script_Handler : MonoBehaviour
     {
         if (!levels[selectedLevel_Prefs].isEnemyHealth)
         {
-            for (int targetCounters = 0; targetCounters < gameUI.targetCounters.Length; targetCounters++)
-                gameUI.targetCounters[targetCounters].GetComponentInChildren<Text>().text = currentTarget + "/" + levels[selectedLevel_Prefs].targetCounts;
+            for (int i = 0; i < gameUI.targetCounters.Length; i++)
+                gameUI.targetCounters[i].GetComponentInChildren<Text>().text = currentTarget + "/" + levels[selectedLevel_Prefs].targetCounts;
         }
         else
         {
@@ -223,8 +223,8 @@ public class Gameplay_Script_Handler : MonoBehaviour
             // Health is copied from the DamageManager each frame, so the bars follow damage
             // without any event hook.
             currentHealth = player.GetComponent<DamageManager>().HP;
-            for (int healthBars = 0; healthBars < gameUI.healthBars.Length; healthBars++)
-                gameUI.healthBars[healthBars].transform.GetChild(0).GetComponent<Image>().fillAmount = (currentHealth / totalHealth);
+            for (int i = 0; i < gameUI.healthBars.Length; i++)
+                gameUI.healthBars[i].transform.GetChild(0).GetComponent<Image>().fillAmount = (currentHealth / totalHealth);
         }
 
         // Once the player object is destroyed its HP can no longer be read, so any loss of health
@@ -232,26 +232,26 @@ public class Gameplay_Script_Handler : MonoBehaviour
         if (player == null && currentHealth < totalHealth)
         {
             currentHealth = 0;
-            for (int healthBars = 0; healthBars < gameUI.healthBars.Length; healthBars++)
-                gameUI.healthBars[healthBars].transform.GetChild(0).GetComponent<Image>().fillAmount = (currentHealth / totalHealth);
+            for (int i = 0; i < gameUI.healthBars.Length; i++)
+                gameUI.healthBars[i].transform.GetChild(0).GetComponent<Image>().fillAmount = (currentHealth / totalHealth);
         }
 
-        // should latches the first outcome: once a fail or a completion is started, neither check
+        // outcomeStarted latches the first outcome: once a fail or a completion is started, neither check
         // fires again, so a player who dies on the last target does not also complete.
-        if (currentHealth <= 0 && !should)
+        if (currentHealth <= 0 && !outcomeStarted)
         {
             StartCoroutine(DelayedLevelFail());
-            for (int healthBars = 0; healthBars < gameUI.healthBars.Length; healthBars++)
-                gameUI.healthBars[healthBars].transform.GetChild(0).GetComponent<Image>().fillAmount = (0 / totalHealth);
-            should = true;
+            for (int i = 0; i < gameUI.healthBars.Length; i++)
+                gameUI.healthBars[i].transform.GetChild(0).GetComponent<Image>().fillAmount = (0 / totalHealth);
+            outcomeStarted = true;
         }
 
         // Completion compares against targetCounts from the level data each frame, so a level with
         // targetCounts 0 completes at once.
-        if (currentTarget >= levels[selectedLevel_Prefs].targetCounts && !should)
+        if (currentTarget >= levels[selectedLevel_Prefs].targetCounts && !outcomeStarted)
         {
             StartCoroutine(DelayedLevelComplete());
-            should = true;
+            outcomeStarted = true;
         }
     }
 
@@ -456,16 +456,16 @@ public class Gameplay_Script_Handler : MonoBehaviour
 
     IEnumerator TimeFighterVariable()
     {
-        while (timeSince > 0)
+        while (timeLeft > 0)
         {
             yield return new WaitForSecondsRealtime(1f);
-            timeSince--;
-            gameUI.timebarFighter.GetComponentInChildren<Text>().text = timeSince.ToString();
+            timeLeft--;
+            gameUI.timebarFighter.GetComponentInChildren<Text>().text = timeLeft.ToString();
         }
         level_fail_dailoug();
     }
 
-    int timeSince = 80;
+    int timeLeft = 80;
     public void fireMinigun(bool should)
     {
         weaponController.CurrentWeapon = 0;
@@ -543,9 +543,9 @@ public class Gameplay_Script_Handler : MonoBehaviour
         gameUI.PauseButton.SetActive(true);
     }
 
-    void objective_text(string temp)
+    void objective_text(string text)
     {
-        gameUI.screens.objectiveScreen.GetComponentInChildren<Text>().text = temp;
+        gameUI.screens.objectiveScreen.GetComponentInChildren<Text>().text = text;
     }
 
     int totalTargets;
@@ -829,9 +829,9 @@ public class Gameplay_Script_Handler : MonoBehaviour
         return PlayerPrefs.GetInt("totalCoins_Earned");
     }
 
-    public void setTotalCoins(int temp)
+    public void setTotalCoins(int coins)
     {
-        PlayerPrefs.SetInt("totalCoins_Earned", temp);
+        PlayerPrefs.SetInt("totalCoins_Earned", coins);
     }
 
     IEnumerator delayedCoinTextShower()

@@ -173,14 +173,14 @@ public class Menus_Script_Handler : MonoBehaviour
 
 
 
-    public void privacyPolicy(string temp)
+    public void privacyPolicy(string url)
     {
         if (SoundManager_Script._instance != null)
         {
             SoundManager_Script._instance.buttonClickSound();
         }
 
-        Application.OpenURL(temp);
+        Application.OpenURL(url);
 
 
     }
@@ -210,33 +210,33 @@ public class Menus_Script_Handler : MonoBehaviour
 
 
 
-    public void aboutUsDialoug(bool temp)
+    public void aboutUsDialoug(bool show)
     {
         if (SoundManager_Script._instance != null)
         {
             SoundManager_Script._instance.buttonClickSound();
         }
-        if (temp)
+        if (show)
         {
             aboutUs_Dialoug.SetActive(true);
         }
-        else if (!temp)
+        else if (!show)
         {
             aboutUs_Dialoug.SetActive(false);
         }
     }
-    public void settingsDialoug(bool temp)
+    public void settingsDialoug(bool show)
     {
         CaldalinSDK.Instance.UnityAd("112");
         if (SoundManager_Script._instance != null)
         {
             SoundManager_Script._instance.buttonClickSound();
         }
-        if (temp)
+        if (show)
         {
             settings_Dialoug.SetActive(true);
         }
-        else if (!temp)
+        else if (!show)
         {
             settings_Dialoug.SetActive(false);
         }
@@ -377,7 +377,7 @@ public class Menus_Script_Handler : MonoBehaviour
             unlockPlaneButton.GetComponent<Button>().interactable = true;
         }
     }
-    void turnOnSelectedPlane(int temp)
+    void turnOnSelectedPlane(int planeNumber)
     {
         for (int i = 0; i < allPlanes.Length; i++)
         {
@@ -386,9 +386,9 @@ public class Menus_Script_Handler : MonoBehaviour
         }
 
         // allPlanes and allPlaneFeatures are both indexed by plane number, plane 0 included.
-        allPlanes[temp].SetActive(true);
+        allPlanes[planeNumber].SetActive(true);
 
-        currentSelectedPlane = temp;
+        currentSelectedPlane = planeNumber;
 
         UpdateStatistics();
     }

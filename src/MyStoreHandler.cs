@@ -38,9 +38,9 @@ public class MyStoreHandler : MonoBehaviour {
 		return PlayerPrefs.GetInt ("totalCoins_Earned");
 	}
 
-	public void setTotalCoins(int temp)
+	public void setTotalCoins(int coins)
 	{
-		totalCoins = temp;
+		totalCoins = coins;
 		PlayerPrefs.SetInt ("totalCoins_Earned", totalCoins);
 		Menus_Script_Handler.msh.totalCoinsEarned_text.text = totalCoins.ToString ();
 	}
@@ -151,9 +151,9 @@ public class MyStoreHandler : MonoBehaviour {
         }
     }
 
-    void buyTheProduct(int temp)
+    void buyTheProduct(int planeNumber)
     {
-        PlayerPrefs.SetString("unlockedPlane_" + temp, "yes");
+        PlayerPrefs.SetString("unlockedPlane_" + planeNumber, "yes");
     }
 
     public void RestoreButtonClick()

@@ -14,12 +14,12 @@ public class RingCollisionEnabler : MonoBehaviour {
     /// <summary>
     /// Set on the first pass so later trigger contacts do nothing.
     /// </summary>
-    bool temp;
+    bool passed;
 
     void OnTriggerEnter(Collider col)
     {
         // The root is checked so colliders on child parts of the player also count.
-        if (col.transform.root.CompareTag("Player") && !temp)
+        if (col.transform.root.CompareTag("Player") && !passed)
         {
             NextTarget();
         }
@@ -27,7 +27,7 @@ public class RingCollisionEnabler : MonoBehaviour {
 
    public void NextTarget()
     {
-        temp = true;
+        passed = true;
         if (SoundManager_Script._instance != null)
         {
             SoundManager_Script._instance.dingSoundEffect();

@@ -10,17 +10,17 @@ public class SplashVideo : MonoBehaviour {
 	public bool whiplashSplash=false;
 	public bool bribeVelSplash = false;
 
-	bool should=false;
+	bool clicked=false;
 
 	void Start () {
 	}
 
 	public void clickMethod()
 	{
-		// The coroutine reaches its first yield before should is set, so the scene activates one
+		// The coroutine reaches its first yield before clicked is set, so the scene activates one
 		// frame later.
 		StartCoroutine(LoadNextScene());
-		should = true;
+		clicked = true;
 		// Stored through PlayerPrefs, so it outlives the scene change.
 		PlayerPrefs.SetString ("Coming_From_GP", "No");
 	}
@@ -32,7 +32,7 @@ public class SplashVideo : MonoBehaviour {
 		// Don't let the Scene activate until you allow it to.
 		async.allowSceneActivation = false;
 		// Keep waiting while the load is not complete and the click has not been registered yet.
-		while (!async.isDone && !should)
+		while (!async.isDone && !clicked)
 		{
 			yield return null;
 		}

@@ -28,10 +28,10 @@ public class WaterCollider_Handler : MonoBehaviour {
 	{
 		Gameplay_Script_Handler.gsh.hide_all_game_play_buttons ();
 		Gameplay_Script_Handler.gsh.fighterCamera.GetComponent<FlightView>().Target = null;
-		StartCoroutine (delayedAirCraft ());
+		StartCoroutine (delayedLevelFail ());
 	}
 
-	IEnumerator delayedAirCraft()
+	IEnumerator delayedLevelFail()
 	{
 		// Scaled wait: the fail dialog appears after four seconds of game time.
 		yield return new WaitForSeconds (4f);
