@@ -214,7 +214,7 @@ public class Gameplay_Script_Handler : MonoBehaviour
             // Enemy health levels show progress as a draining bar: with 3 of 4 targets hit the
             // fill is 1 - 3/4 = 0.25. totalTargets is only set for non-tutorial levels, so a
             // tutorial with isEnemyHealth divides by zero, giving Infinity or NaN fill.
-            gameUI.EnemyHealthBar.transform.GetChild(0).GetComponent<Image>().fillAmount = 1 - (float)currentTarget / totalTargets;
+            gameUI.EnemyHealthBar.transform.GetChild(0).GetComponent<Image>().fillAmount = 1 - currentTarget / totalTargets;
         }
 
 
@@ -842,7 +842,7 @@ public class Gameplay_Script_Handler : MonoBehaviour
         // Counts up one coin per frame, so a 200-coin reward takes 201 frames to display.
         for (int i = 0; i <= coinsEarned; i++)
         {
-            gameUI.coinText.GetComponent<Text>().text = (i).ToString();
+            gameUI.coinText.text = i.ToString();
             yield return null;
         }
 

@@ -327,8 +327,7 @@ public class Menus_Script_Handler : MonoBehaviour
         {
             // planeLocked[i] is plane i + 1, since plane 0 has no lock overlay; a missing key
             // reads as empty and keeps the lock shown.
-            int cl = i + 1;
-            planeLocked[i].transform.GetChild(0).gameObject.SetActive(!PlayerPrefs.GetString("unlockedPlane_" + cl).Equals("yes"));
+            planeLocked[i].transform.GetChild(0).gameObject.SetActive(!PlayerPrefs.GetString("unlockedPlane_" + (i + 1)).Equals("yes"));
         }
         inPlaneSelection = true;
 
@@ -342,8 +341,7 @@ public class Menus_Script_Handler : MonoBehaviour
             SoundManager_Script._instance.buttonClickSound();
         }
         // Same offset as the price lookup: the selected plane N is bought as product N - 1.
-        bool buyPlane = MyStoreHandler.myStoreInstance.buyProduct(PlayerPrefs.GetInt("Selected_plane") - 1);
-        if (buyPlane == true)
+        if (MyStoreHandler.myStoreInstance.buyProduct(PlayerPrefs.GetInt("Selected_plane") - 1))
         {
             planeSelectedStartPlaying(PlayerPrefs.GetInt("Selected_plane"));
         }

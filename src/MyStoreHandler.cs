@@ -79,8 +79,7 @@ public class MyStoreHandler : MonoBehaviour {
 			setTotalCoins (getTotalCoins () - costOfProduct [productNumber]);
 			Menus_Script_Handler.msh.planeLocked [productNumber].transform.GetChild (0).gameObject.SetActive (false);
 			// Saved keys are 1-based, so product 0 unlocks "unlockedPlane_1".
-			int temp = productNumber + 1;
-			PlayerPrefs.SetString ("unlockedPlane_" + temp, "yes");
+			PlayerPrefs.SetString ("unlockedPlane_" + (productNumber + 1), "yes");
 			return true;
 		} else {
 			Menus_Script_Handler.msh.notEnoughCoins.SetActive (true);

@@ -37,7 +37,7 @@ public class TimeScript : MonoBehaviour {
 			minutes = Mathf.Floor (TimerVal / 60);
 			// For example, 125 shows as 02:05.
 			seconds = TimerVal % 60;
-			if(!Stop)TimerText.text = string.Format ("{0:00}:{1:00}", minutes, seconds).ToString();
+			if(!Stop)TimerText.text = string.Format ("{0:00}:{1:00}", minutes, seconds);
 		} else {
 			if(!Stop)TimerText.text = TimerVal.ToString ();
 		}
